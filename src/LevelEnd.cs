@@ -100,6 +100,8 @@ public class LevelEnd : MonoBehaviour
 			GameObject.Find("btnToggleAutoRepair").renderer.enabled = true;
 			GameObject.Find("btnToggleAutoRepair").GetComponent<tk2dButton>().enabled = true;
 			GameObject.Find("btnToggleAutoRepair").GetComponent<tk2dAnimatedSprite>().Play("autorepair_" + (Game.AutoRepairActive ? "on" : "off"));
+		} else {
+			StartCoroutine("BlinkButton");
 		}
 
 		if (Game.IsRemoveAdsPurchased) {
@@ -147,6 +149,7 @@ public class LevelEnd : MonoBehaviour
 				scoreBig2.text = "SCORE " + string.Format("{0:00.00}%", Game.Score);
 				
 				levelstate = "Win";
+			} else {
 				scoreBig.text = msgs[Intro.Locale][0];
 				
 				star1.renderer.enabled = false;
@@ -551,7 +554,7 @@ public class LevelEnd : MonoBehaviour
 		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = !b;
 		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = !b;
 		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = !b;
-		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !b && ScoreManager.isNextLevelUnlocked(Play.LevelNum + 1);
+		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !b && ScoreManager.isNextLevelUnlocked(Play.LevelNum);
 		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = !b;
 		
 		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = !b;
@@ -573,7 +576,7 @@ public class LevelEnd : MonoBehaviour
 		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = !b;
 		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = !b;
 		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = !b;
-		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !b && ScoreManager.isNextLevelUnlocked(Play.LevelNum + 1);
+		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !b && ScoreManager.isNextLevelUnlocked(Play.LevelNum);
 		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = !b;
 		
 		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = !b;
@@ -812,7 +815,7 @@ public class LevelEnd : MonoBehaviour
 		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = !disableSomething;
 		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = !disableSomething;
 		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !disableSomething && ScoreManager.isNextLevelUnlocked(Play.LevelNum + 1);
+		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !disableSomething && ScoreManager.isNextLevelUnlocked(Play.LevelNum);
 		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = !disableSomething;
 		
 		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = !disableSomething;
@@ -835,7 +838,7 @@ public class LevelEnd : MonoBehaviour
 		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = !disableSomething;
 		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = !disableSomething;
 		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !disableSomething && ScoreManager.isNextLevelUnlocked(Play.LevelNum + 1);
+		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !disableSomething && ScoreManager.isNextLevelUnlocked(Play.LevelNum);
 		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = !disableSomething;
 		
 		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = !disableSomething;

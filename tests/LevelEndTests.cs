@@ -66,4 +66,52 @@ public class LevelEndTests
 		Open();
 		Assert.Equal("Score: 1234", Text("lblOrigScore"));
 	}
+
+	[Fact]
+	public void PassedLevel_ShowsItsScoreAndGoldStars ()
+	{
+		Game.Score = 87.5f;
+		Open();
+		Assert.Equal("SCORE 87.50%", Text("txtScore"));
+		Assert.Equal(new[] { "gold_le", "gold_le", "blank_le" }, new[] { Clip("Star_1"), Clip("Star_2"), Clip("Star_3") });
+		Assert.True(Shown("Star_1"));
+	}
+
+	[Theory]
+	[InlineData(SystemLanguage.English, "LEVEL FAILED")]
+	[InlineData(SystemLanguage.German, "DURCHGEFALLEN")]
+	public void WreckedLevel_ShowsLevelFailed (SystemLanguage language, string header)
+	{
+		Game.isWrecked = true;
+		Application.systemLanguage = language;
+		Open();
+		Assert.Equal(header, Text("txtScore"));
+		Assert.False(Shown("Star_1") || Shown("Star_2") || Shown("Star_3"));
+		Assert.False(Enabled("btnNext"));
+	}
+
+	[Fact]
+	public void RatePopup_MovesInAndOutAndGivesNextBack ()
+	{
+		PlayerPrefs.SetInt("Level_9_Unlocked", 1);
+		Open();
+		Send("RateWithPopup");
+		Assert.Equal(0, Position("Rate Us Screen").x);
+		Assert.False(Enabled("btnNext") || Enabled("btnFB"));
+		Send("CloseRU");
+		Assert.Equal(6, Position("Rate Us Screen").x);
+		Assert.True(Enabled("btnNext") && Enabled("btnFB"));
+	}
+
+	[Fact]
+	public void GreenBlink_BlinksThreeTimes ()
+	{
+		Open();
+		Scene.Run(1.1f);
+		Assert.False(Shown("greenBlink"));
+		Scene.Run(0.7f);
+		Assert.True(Shown("greenBlink"));
+		Scene.Run(2.05f);
+		Assert.False(Shown("greenBlink"));
+	}
 }
