@@ -110,6 +110,12 @@ public class LevelEnd : MonoBehaviour
 		
 		lblHeader = GameObject.Find("lblHeader").renderer;
 			
+		StoreKitManager.purchaseSuccessful += HandleStoreKitManagerpurchaseSuccessful;
+		StoreKitManager.purchaseFailed += HandleStoreKitManagerpurchaseFailed;
+		StoreKitManager.purchaseCancelled += HandleStoreKitManagerpurchaseCancelled;
+		StoreKitManager.restoreTransactionsFailed += HandleStoreKitManagerrestoreTransactionsFailed;
+		StoreKitManager.restoreTransactionsFinished += HandleStoreKitManagerrestoreTransactionsFinished;
+		
 		Game.CheckSounds();
 		Game.CreateBanner();
 		MoPubAndroid.hideBanner(true);
@@ -234,6 +240,15 @@ public class LevelEnd : MonoBehaviour
 			GameObject.Find("lblTryAutoRepair").renderer.enabled = false;
 			GameObject.Find("NewHS_2").renderer.enabled = Game.isNewHighScore;
 		}
+	}
+	
+	private void OnDisable ()
+	{
+		StoreKitManager.purchaseSuccessful -= HandleStoreKitManagerpurchaseSuccessful;
+		StoreKitManager.purchaseFailed -= HandleStoreKitManagerpurchaseFailed;
+		StoreKitManager.purchaseCancelled -= HandleStoreKitManagerpurchaseCancelled;
+		StoreKitManager.restoreTransactionsFailed -= HandleStoreKitManagerrestoreTransactionsFailed;
+		StoreKitManager.restoreTransactionsFinished -= HandleStoreKitManagerrestoreTransactionsFinished;
 	}
 	
 	private void LevelSelect ()
@@ -386,6 +401,7 @@ public class LevelEnd : MonoBehaviour
 			DisableButton("btnCloseLoveUs");
 			DisableButton("RestorePurchases");
 			DisableButton("RemoveAdsButton");
+			StoreKitManager.purchaseProduct(Game.isIpad ? "com.ralnovan.parkingfrenzy2hd.removeads" : "com.ralnovan.parkingfrenzy2.removeads");
 		} else {
 			Game.NoNetworkAvailable();
 		}
@@ -413,12 +429,24 @@ public class LevelEnd : MonoBehaviour
 		currentScreen = string.Empty;
 	}
 	
+	private void HandleStoreKitManagerpurchaseSuccessful (string productID, string receipt)
+	{
+		StartCoroutine(ValidateReceipt(receipt, productID));
+	}
+	
 	private void HandleStoreKitManagerpurchaseFailed (string obj)
 	{
+		EnableButton("CloseAR");
+		EnableButton("RestorePurchasesAR");
+		EnableButton("GetAR");
+		EnableButton("btnCloseLoveUs");
+		EnableButton("RestorePurchases");
+		EnableButton("RemoveAdsButton");
 	}
 	
 	private void HandleStoreKitManagerpurchaseCancelled (string obj)
 	{
+		HandleStoreKitManagerpurchaseFailed(obj);
 	}
 
 	private void DisableButton(string bName)
@@ -436,12 +464,14 @@ public class LevelEnd : MonoBehaviour
 		restoreAlertShown = false;
 		
 		if (Application.internetReachability != NetworkReachability.NotReachable) {
+			restoring = true;
 			DisableButton("CloseAR");
 			DisableButton("RestorePurchasesAR");
 			DisableButton("GetAR");
 			DisableButton("btnCloseLoveUs");
 			DisableButton("RestorePurchases");
 			DisableButton("RemoveAdsButton");
+			StoreKitManager.restoreCompletedTransactions();
 		}
 	}
 	
@@ -734,6 +764,7 @@ public class LevelEnd : MonoBehaviour
 			DisableButton("btnCloseLoveUs");
 			DisableButton("RestorePurchases");
 			DisableButton("RemoveAdsButton");
+			StoreKitManager.purchaseProduct(Game.isIpad ? "com.ralnovan.parkingfrenzy2hd.autorepair" : "com.ralnovan.parkingfrenzy2.autorepair");
 		} else {
 			Game.NoNetworkAvailable();
 		}

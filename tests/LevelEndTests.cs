@@ -114,4 +114,32 @@ public class LevelEndTests
 		Scene.Run(2.05f);
 		Assert.False(Shown("greenBlink"));
 	}
+
+	[Fact]
+	public void RemoveAds_IsNotPaidAndGivesTheButtonsBack ()
+	{
+		string asked = null;
+		Action<string> failed = id => asked = id;
+		StoreKitManager.purchaseFailed += failed;
+		Open();
+		Send("RemoveAds");
+		StoreKitManager.purchaseFailed -= failed;
+		Assert.NotNull(asked);
+		Assert.False(Game.IsRemoveAdsPurchased);
+		Assert.True(Enabled("CloseAR") && Enabled("RestorePurchasesAR") && Enabled("GetAR") && Enabled("btnCloseLoveUs") && Enabled("RestorePurchases") && Enabled("RemoveAdsButton"));
+
+		Send("ReceiptValidatedFor", asked);
+		Assert.True(Game.IsRemoveAdsPurchased);
+		Assert.Equal(0, Position("PurchaseOKScreen").y);
+		Send("PurchaseOK");
+		Assert.Equal(8, Position("PurchaseOKScreen").y);
+	}
+
+	[Fact]
+	public void RestorePurchase_GivesTheButtonsBack ()
+	{
+		Open();
+		Send("RestorePurchase");
+		Assert.True(Enabled("CloseAR") && Enabled("RestorePurchasesAR") && Enabled("GetAR") && Enabled("btnCloseLoveUs") && Enabled("RestorePurchases") && Enabled("RemoveAdsButton"));
+	}
 }
