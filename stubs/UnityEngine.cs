@@ -35,7 +35,7 @@ namespace UnityEngine
 		{
 			for (int frame = Math.Max(1, (int)Math.Round(seconds / step)); frame > 0; frame--) {
 				Time.time += step * Time.timeScale;
-				List<Coroutine> due = coroutines.FindAll(c => c.due());
+				List<Coroutine> due = coroutines.FindAll(c => Time.time >= c.dueAt);
 				foreach (GameObject o in objects.ToArray()) {
 					foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>().ToArray()) {
 						if (!b.started) {
@@ -58,7 +58,7 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal string name;
 		internal IEnumerator routine;
-		internal Func<bool> due;
+		internal float dueAt;
 
 		internal void Step ()
 		{
@@ -71,8 +71,7 @@ namespace UnityEngine
 			if (www != null) {
 				www.Wait();
 			}
-			float at = Time.time + (wait != null ? wait.seconds : 0) - 0.001f;
-			due = () => Time.time >= at;
+			dueAt = Time.time + (wait != null ? wait.seconds : 0) - 0.001f;
 		}
 	}
 
