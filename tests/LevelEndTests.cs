@@ -44,6 +44,11 @@ public class LevelEndTests
 		return GameObject.Find(name).GetComponent<tk2dButton>().enabled;
 	}
 
+	static bool PurchaseButtonsEnabled ()
+	{
+		return Enabled("CloseAR") && Enabled("RestorePurchasesAR") && Enabled("GetAR") && Enabled("btnCloseLoveUs") && Enabled("RestorePurchases") && Enabled("RemoveAdsButton");
+	}
+
 	static string Text (string name)
 	{
 		return GameObject.Find(name).GetComponent<tk2dTextMesh>().shownText;
@@ -126,7 +131,7 @@ public class LevelEndTests
 		StoreKitManager.purchaseFailed -= failed;
 		Assert.NotNull(asked);
 		Assert.False(Game.IsRemoveAdsPurchased);
-		Assert.True(Enabled("CloseAR") && Enabled("RestorePurchasesAR") && Enabled("GetAR") && Enabled("btnCloseLoveUs") && Enabled("RestorePurchases") && Enabled("RemoveAdsButton"));
+		Assert.True(PurchaseButtonsEnabled());
 
 		Send("ReceiptValidatedFor", asked);
 		Assert.True(Game.IsRemoveAdsPurchased);
@@ -140,7 +145,7 @@ public class LevelEndTests
 	{
 		Open();
 		Send("RestorePurchase");
-		Assert.True(Enabled("CloseAR") && Enabled("RestorePurchasesAR") && Enabled("GetAR") && Enabled("btnCloseLoveUs") && Enabled("RestorePurchases") && Enabled("RemoveAdsButton"));
+		Assert.True(PurchaseButtonsEnabled());
 	}
 
 	[Theory]
