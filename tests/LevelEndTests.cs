@@ -126,6 +126,7 @@ public class LevelEndTests
 		string asked = null;
 		Action<string> failed = id => asked = id;
 		StoreKitManager.purchaseFailed += failed;
+		PlayerPrefs.SetInt("Level_9_Unlocked", 1);
 		Open();
 		Send("RemoveAds");
 		StoreKitManager.purchaseFailed -= failed;
@@ -138,6 +139,7 @@ public class LevelEndTests
 		Assert.Equal(0, Position("PurchaseOKScreen").y);
 		Send("PurchaseOK");
 		Assert.Equal(8, Position("PurchaseOKScreen").y);
+		Assert.True(Enabled("btnNext"));
 	}
 
 	[Fact]
