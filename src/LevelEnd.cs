@@ -835,46 +835,44 @@ public class LevelEnd : MonoBehaviour
 	{
 		GameObject.Find("Rate Us Screen").transform.position = new Vector3(0, 0.03f, -0.1f);
 		
-		var disableSomething = true;
-		GameObject.Find("Audio_Off").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("Audio_On").GetComponent<tk2dButton>().enabled = !disableSomething;
+		GameObject.Find("Audio_Off").GetComponent<tk2dButton>().enabled = false;
+		GameObject.Find("Audio_On").GetComponent<tk2dButton>().enabled = false;
 		
-		GameObject.Find("btnFB").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnTwitter").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnMail").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnOurGames").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !disableSomething && ScoreManager.isNextLevelUnlocked(Play.LevelNum);
-		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = !disableSomething;
+		GameObject.Find("btnFB").GetComponent<tk2dButton>().enabled = false;
+		GameObject.Find("btnTwitter").GetComponent<tk2dButton>().enabled = false;
+		GameObject.Find("btnMail").GetComponent<tk2dButton>().enabled = false;
+		GameObject.Find("btnOurGames").GetComponent<tk2dButton>().enabled = false;
+		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = false;
+		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = false;
+		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = false;
+		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = false;
+		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = false;
 		
-		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnToggleAutoRepair").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnGetAutoRepair").GetComponent<tk2dButton>().enabled = !disableSomething;
+		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = false;
+		GameObject.Find("btnToggleAutoRepair").GetComponent<tk2dButton>().enabled = false;
+		GameObject.Find("btnGetAutoRepair").GetComponent<tk2dButton>().enabled = false;
 	}
 	
 	private void CloseRU ()
 	{
 		GameObject.Find("Rate Us Screen").transform.position = new Vector3(6, 0.03f, -0.1f);
 		
-		var disableSomething = false;
-		GameObject.Find("Audio_Off").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("Audio_On").GetComponent<tk2dButton>().enabled = !disableSomething;
+		GameObject.Find("Audio_Off").GetComponent<tk2dButton>().enabled = true;
+		GameObject.Find("Audio_On").GetComponent<tk2dButton>().enabled = true;
 		
-		GameObject.Find("btnFB").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnTwitter").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnMail").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnOurGames").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = !disableSomething && ScoreManager.isNextLevelUnlocked(Play.LevelNum);
-		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = !disableSomething;
+		GameObject.Find("btnFB").GetComponent<tk2dButton>().enabled = true;
+		GameObject.Find("btnTwitter").GetComponent<tk2dButton>().enabled = true;
+		GameObject.Find("btnMail").GetComponent<tk2dButton>().enabled = true;
+		GameObject.Find("btnOurGames").GetComponent<tk2dButton>().enabled = true;
+		GameObject.Find("btnG2W").GetComponent<tk2dButton>().enabled = true;
+		GameObject.Find("btnLevelSelect").GetComponent<tk2dButton>().enabled = true;
+		GameObject.Find("btnRetry").GetComponent<tk2dButton>().enabled = true;
+		GameObject.Find("btnNext").GetComponent<tk2dButton>().enabled = ScoreManager.isNextLevelUnlocked(Play.LevelNum);
+		GameObject.Find("btnRate").GetComponent<tk2dButton>().enabled = true;
 		
-		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnToggleAutoRepair").GetComponent<tk2dButton>().enabled = !disableSomething;
-		GameObject.Find("btnGetAutoRepair").GetComponent<tk2dButton>().enabled = !disableSomething;
+		GameObject.Find("btnRemoveAdsNewAR").GetComponent<tk2dButton>().enabled = true;
+		GameObject.Find("btnToggleAutoRepair").GetComponent<tk2dButton>().enabled = true;
+		GameObject.Find("btnGetAutoRepair").GetComponent<tk2dButton>().enabled = true;
 	}
 
 	private void ToggleShare ()
