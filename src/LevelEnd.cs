@@ -342,7 +342,7 @@ public class LevelEnd : MonoBehaviour
 	
 	private void ShowLoading ()
 	{
-		base.transform.position = new Vector3(base.transform.position.x, 4, base.transform.position.z);
+		transform.position = new Vector3(transform.position.x, 4, transform.position.z);
 	}
 
 	private void OurGames ()
@@ -489,9 +489,6 @@ public class LevelEnd : MonoBehaviour
 	
 	private void HandleStoreKitManagerrestoreTransactionsFinished ()
 	{
-		var cScreen = currentScreen;
-		var receipt = new List<string>();
-
 		EnableButton("CloseAR");
 		EnableButton("RestorePurchasesAR");
 		EnableButton("GetAR");
