@@ -781,11 +781,11 @@ public class LevelEnd : MonoBehaviour
 		sprite.Stop();
 		sprite.renderer.enabled = false;
 		
-		var smoke = GameObject.Find("AnimRepairAnim").GetComponent<tk2dAnimatedSprite>();
-		smoke.renderer.enabled = true;
-		smoke.animationCompleteDelegate = OnRepairDone;
+		var repair = GameObject.Find("AnimRepairAnim").GetComponent<tk2dAnimatedSprite>();
+		repair.renderer.enabled = true;
+		repair.animationCompleteDelegate = OnRepairDone;
 		
-		smoke.Play();
+		repair.Play();
 	}
 
 	void OnRepairDone (tk2dAnimatedSprite sprite, int clipId)
